@@ -1,0 +1,26 @@
+using UnityEngine;
+
+public class CameraController : MonoBehaviour {
+
+    public Color fogColor;
+
+    Transform reference;
+
+    // Use this for initialization
+    void Start()
+    {
+        Example();
+    }
+
+    /// <summary>
+    /// Turns fog on once at Start, using the colour set in the inspector.
+    /// </summary>
+    void Example()
+    {
+        // Set the color of the fog
+        RenderSettings.fogColor = fogColor;
+        // Enable the fog
+        RenderSettings.fog = true;
+    }
+
+}
