@@ -68,7 +68,7 @@ namespace MoreMountains.InfiniteRunnerEngine
 			// One life, so the first death ends the run.
 			Singleton<GameManager>.Instance.SetLives (1);
 			// disable the character
-			CurrentPlayableCharacters [0].GetComponent<Rigidbody2D>().isKinematic=true;
+			CurrentPlayableCharacters [0].GetComponent<Rigidbody>().isKinematic=true;
 		}
 
 		/// <summary>
@@ -102,7 +102,7 @@ namespace MoreMountains.InfiniteRunnerEngine
 			// in Start.
 			base.LevelStart();
 			// we enable the character's physic so that it falls
-			CurrentPlayableCharacters [0].GetComponent<Rigidbody2D>().isKinematic=false;
+			CurrentPlayableCharacters [0].GetComponent<Rigidbody>().isKinematic=false;
 		}
 		
 		/// <summary>
@@ -160,7 +160,7 @@ namespace MoreMountains.InfiniteRunnerEngine
             // we tell the game we're over
             Singleton<GameManager>.Instance.SetStatus(GameManager.GameStatus.GameOver);
             MMEventManager.TriggerEvent("GameOver");
-            SaveController.GetInstance().updateScoreList(_savedPoints);
+            SaveController.GetInstance().updateScoreList(Singleton<GameManager>.Instance.Points);
             AdsController.GetInstance().ShowInterstitial();
         }
     }
