@@ -26,7 +26,7 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            GameObject source = original as GameObject ?? ((Component)(Object)original).gameObject;
+            GameObject source = Owner(original);
             var copy = new GameObject(source.name + "(Clone)") { tag = source.tag };
             copy.activeSelf = source.activeSelf;
             copy.transform.position = source.transform.position;
@@ -37,13 +37,13 @@ namespace UnityEngine
                 component.CopyTo(copy);
             }
             Host.Wake();
-            return original is GameObject ? (T)(Object)copy : (T)(Object)copy.components[source.components.IndexOf((Component)(Object)original)];
+            return original is GameObject ? (T)(Object)copy : (T)(Object)copy.components[source.components.IndexOf(original as Component)];
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             T copy = Instantiate(original);
-            Transform transform = (copy as GameObject ?? ((Component)(Object)copy).gameObject).transform;
+            Transform transform = Owner(copy).transform;
             transform.position = position;
             transform.rotation = rotation;
             return copy;
@@ -65,7 +65,9 @@ namespace UnityEngine
 
         public static void DestroyObject(Object obj) => Destroy(obj);
 
-        public static void DontDestroyOnLoad(Object target) => (target as GameObject ?? ((Component)target).gameObject).kept = true;
+        public static void DontDestroyOnLoad(Object target) => Owner(target).kept = true;
+
+        static GameObject Owner(Object obj) => obj as GameObject ?? ((Component)obj).gameObject;
 
         public static T FindObjectOfType<T>() where T : Object =>
             GameObject.all.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<T>()).FirstOrDefault(c => c != null);
