@@ -112,20 +112,8 @@ namespace UnityEngine
 
         public static GameObject Find(string name) => all.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 
-        public void SendMessage(string methodName, object value = null)
-        {
-            if (!activeInHierarchy)
-            {
-                return;
-            }
-            foreach (MonoBehaviour behaviour in components.OfType<MonoBehaviour>().ToList())
-            {
-                if (behaviour)
-                {
-                    Host.Send(behaviour, methodName, value == null ? new object[0] : new[] { value });
-                }
-            }
-        }
+        public void SendMessage(string methodName, object value = null) =>
+            Host.Broadcast(components.OfType<MonoBehaviour>().ToList(), methodName, value == null ? new object[0] : new[] { value });
     }
 
     public class Component : Object
@@ -464,11 +452,11 @@ namespace UnityEngine
         internal static List<MonoBehaviour> Behaviours() =>
             GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
 
-        internal static void Broadcast(List<MonoBehaviour> behaviours, string methodName)
+        internal static void Broadcast(List<MonoBehaviour> behaviours, string methodName, params object[] args)
         {
             foreach (MonoBehaviour behaviour in behaviours.Where(Live))
             {
-                Send(behaviour, methodName);
+                Send(behaviour, methodName, args);
             }
         }
 
