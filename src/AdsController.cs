@@ -155,11 +155,12 @@ public class AdsController : MonoBehaviour
     }
 
     /// <summary>
-    /// Marks the used interstitial as spent and requests a fresh one right away.
+    /// Marks the used interstitial as spent, destroys it and requests a fresh one right away.
     /// </summary>
     public void HandleAdClosing(object sender, EventArgs args)
     {
         bannerReady = false;
+        this.interstitial.Destroy();
 
         PrepareInterstitial();
     }

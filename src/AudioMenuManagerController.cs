@@ -61,7 +61,7 @@ public class AudioMenuManagerController : MonoBehaviour {
         {
             this.audioSourceMusic.Play();
 
-            if (SaveController.GetInstance().GetComponent<SaveController>().isSoundEnabled())
+            if (SaveController.GetInstance().GetComponent<SaveController>().isMusicEnabled())
             {
                 getAudioMenuManagerController().EnableBackgroundMusic();
             }

@@ -56,8 +56,7 @@ public class CharacterLock : MonoBehaviour {
             }
             else
             {
-                // The shown threshold comes from the character currently selected in cp.
-                this.displayCharacterInfo.text = "Score " + pointRequired[cp.CharacterSelected] + " to Unlock";
+                this.displayCharacterInfo.text = "Score " + pointRequired[this.index] + " to Unlock";
                 this.displayCharacterInfo.color = Color.red;
             }
         }

@@ -181,7 +181,7 @@ public class SaveController : MonoBehaviour {
         {
             BinaryFormatter bf = new BinaryFormatter();
             bf.Binder = new SaveBinder();
-            FileStream file = File.Open(Application.persistentDataPath + "/save.octo", FileMode.Open);
+            using FileStream file = File.Open(Application.persistentDataPath + "/save.octo", FileMode.Open);
 
             Save bfSave = (Save) bf.Deserialize(file);
 

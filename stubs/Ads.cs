@@ -32,6 +32,13 @@ namespace GoogleMobileAds.Api
             Console.WriteLine("Ad: interstitial");
             OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
+
+        public void Destroy()
+        {
+            OnAdLoaded = null;
+            OnAdClosed = null;
+            OnAdFailedToLoad = null;
+        }
     }
 
     public class AdSize

@@ -171,7 +171,7 @@ public class GameTests
         Assert.Equal(-3, Runner.position.z);
         Play("swipe -100 0", "wait 1");
         Assert.Equal(0, Runner.position.z);
-        Play("swipe 0 100");
+        Play("leave Runner0(Clone) Cookie", "swipe 0 100");
         Assert.Equal(20, Runner.GetComponent<Rigidbody>().velocity.y);
         Play("swipe 0 -100");
         Assert.Equal(0.01f, Runner.localScale.y);
@@ -233,10 +233,12 @@ public class GameTests
         Play("Pups SelectLevel 0");
         Assert.Equal("game music", music.clip.name);
         Assert.True(music.isPlaying && music.mute && !menuMusic.isPlaying);
-        Save.toggleMusic();
         Play("Map GoToLevel StartScreen");
+        Assert.True(menuMusic.isPlaying && menuMusic.mute);
+        Save.toggleMusic();
+        Play("Pups SelectLevel 0", "Map GoToLevel StartScreen");
         Assert.Equal("menu music", music.clip.name);
-        Assert.True(music.isPlaying && !music.mute && menuMusic.isPlaying);
+        Assert.True(music.isPlaying && !music.mute && menuMusic.isPlaying && !menuMusic.mute);
     }
 
     [Fact]
@@ -281,13 +283,14 @@ public class GameTests
         Assert.Contains("Called: LeftButtonDown", Play("swipe -30 12"));
         string output = Capture(() =>
         {
-            foreach ((TouchPhase phase, float x, float y) in new[] { (TouchPhase.Began, 0f, 0f), (TouchPhase.Moved, 100f, 0f), (TouchPhase.Moved, 100f, 200f), (TouchPhase.Ended, 100f, 200f) })
+            foreach ((TouchPhase phase, float x, float y) in new[] { (TouchPhase.Began, 0f, 0f), (TouchPhase.Moved, 100f, 0f), (TouchPhase.Moved, 100f, 200f), (TouchPhase.Canceled, 100f, 200f) })
             {
                 Host.Touches = new[] { new Touch { phase = phase, position = new Vector2(x, y) } };
                 Host.Frame(0.1f);
             }
         });
         Assert.Single(output.Split('\n'), line => line.StartsWith("Called"));
+        Assert.Contains("Called: UpButtonDown", Play("swipe 0 100"));
     }
 
     [Fact]

@@ -140,8 +140,8 @@ namespace MoreMountains.InfiniteRunnerEngine
             if (Input.touchCount > 0)
             { // A touch happened.
 
-                // The lock clears when the first touch ends, ready for the next swipe.
-                if (Input.GetTouch(0).phase == TouchPhase.Ended)
+                // The lock clears when the first touch ends or is canceled, ready for the next swipe.
+                if (Input.GetTouch(0).phase == TouchPhase.Ended || Input.GetTouch(0).phase == TouchPhase.Canceled)
                 {
                     //Clear the lockAction if touch is ended to allow another touch
                     lockAction = false;

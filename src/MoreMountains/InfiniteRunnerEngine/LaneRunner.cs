@@ -173,8 +173,11 @@ namespace MoreMountains.InfiniteRunnerEngine
         protected override void OnTriggerExit(Collider coll)
         {
 
-            // Leaving any trigger clears the flag, but only a "Ground" trigger sets it again.
-            IsGrounded = false;
+            // Only leaving a "Ground" trigger clears the flag, as only entering one sets it.
+            if (coll.CompareTag("Ground"))
+            {
+                IsGrounded = false;
+            }
         }
 
         protected override void OnTriggerEnter(Collider coll)
