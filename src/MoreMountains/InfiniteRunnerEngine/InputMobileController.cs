@@ -143,7 +143,7 @@ namespace MoreMountains.InfiniteRunnerEngine
                 // The lock clears when the first touch ends or is canceled, ready for the next swipe.
                 if (Input.GetTouch(0).phase == TouchPhase.Ended || Input.GetTouch(0).phase == TouchPhase.Canceled)
                 {
-                    //Clear the lockAction if touch is ended to allow another touch
+                    //Clear the lockAction if touch is ended or canceled to allow another touch
                     lockAction = false;
                 }
 
