@@ -10,7 +10,7 @@ using UnityEngine.Advertisements;
 public class AdsController : MonoBehaviour
 {
     private InterstitialAd interstitial;
-    private bool bannerReady;
+    private bool interstitialReady;
     private string adUnitIdInterstitial;
     private string adUnitIdBanner;
     private string UnityAd = "video";
@@ -80,9 +80,7 @@ public class AdsController : MonoBehaviour
 
         if (random > 0) // 2 parts admob, 1 part unity
         {
-            // bannerReady is set by the interstitial's load and close handlers, so here it means
-            // an interstitial is loaded.
-            if (bannerReady)
+            if (interstitialReady)
             {
                 // The interval restarts only when an ad is actually shown. If neither network is
                 // ready, nextAd stays as it is and the next call tries again.
@@ -102,7 +100,7 @@ public class AdsController : MonoBehaviour
                 IncreaseNextAd();
                 ShowUnityAd();
             }
-            else if (bannerReady)
+            else if (interstitialReady)
             {
                 IncreaseNextAd();
                 interstitial.Show();
@@ -151,7 +149,7 @@ public class AdsController : MonoBehaviour
 
     public void HandleAdLoaded(object sender, EventArgs args)
     {
-        bannerReady = true;
+        interstitialReady = true;
     }
 
     /// <summary>
@@ -159,7 +157,7 @@ public class AdsController : MonoBehaviour
     /// </summary>
     public void HandleAdClosing(object sender, EventArgs args)
     {
-        bannerReady = false;
+        interstitialReady = false;
         this.interstitial.Destroy();
 
         PrepareInterstitial();
@@ -170,7 +168,7 @@ public class AdsController : MonoBehaviour
     /// </summary>
     public void HandleAdFailedToLoad(object sender, AdFailedToLoadEventArgs args)
     {
-        bannerReady = false;
+        interstitialReady = false;
 
         Debug.Log("Interstitial Failed to load: " + args.Message);
     }
