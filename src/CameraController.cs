@@ -9,13 +9,13 @@ public class CameraController : MonoBehaviour {
     // Use this for initialization
     void Start()
     {
-        Example();
+        EnableFog();
     }
 
     /// <summary>
     /// Turns fog on once at Start, using the colour set in the inspector.
     /// </summary>
-    void Example()
+    void EnableFog()
     {
         // Set the color of the fog
         RenderSettings.fogColor = fogColor;
