@@ -123,7 +123,7 @@ namespace MoreMountains.InfiniteRunnerEngine
                         // None, meaning below threshold, maps to a name that is never sent, so
                         // small moves just keep tracking from the first position.
                         default:
-                            methodName = "MainActionButtonDown"; ;
+                            methodName = "MainActionButtonDown";
                             break;
                     }
 
@@ -156,7 +156,7 @@ namespace MoreMountains.InfiniteRunnerEngine
         /// </summary>
         public bool IsSwiping(SwipeDirection swipeDirection)
         {
-            return (swipeDirection == this.Direction) ? true : false;
+            return swipeDirection == this.Direction;
         }
 
     }
