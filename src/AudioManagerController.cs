@@ -48,7 +48,7 @@ public class AudioManagerController : MonoBehaviour {
     void Start () {
 
         // Reads settings from the object named "SaveManager", which must already be in the scene.
-        if (SaveController.GetInstance().GetComponent<SaveController>().isSoundEnabled())
+        if (SaveController.GetInstance().isSoundEnabled())
         {
             EnableSounds();
         }
@@ -57,7 +57,7 @@ public class AudioManagerController : MonoBehaviour {
             DisableSounds();
         }
 
-        if (SaveController.GetInstance().GetComponent<SaveController>().isMusicEnabled())
+        if (SaveController.GetInstance().isMusicEnabled())
         {
             EnableMusic();
         }
@@ -167,7 +167,7 @@ public class AudioManagerController : MonoBehaviour {
             this.PlayGameMusic();
         }
 
-        if (SaveController.GetInstance().GetComponent<SaveController>().isSoundEnabled())
+        if (SaveController.GetInstance().isSoundEnabled())
         {
             EnableSounds();
         }
@@ -176,7 +176,7 @@ public class AudioManagerController : MonoBehaviour {
             DisableSounds();
         }
 
-        if (SaveController.GetInstance().GetComponent<SaveController>().isMusicEnabled())
+        if (SaveController.GetInstance().isMusicEnabled())
         {
             EnableMusic();
         }

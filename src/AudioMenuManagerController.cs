@@ -61,7 +61,7 @@ public class AudioMenuManagerController : MonoBehaviour {
         {
             this.audioSourceMusic.Play();
 
-            if (SaveController.GetInstance().GetComponent<SaveController>().isMusicEnabled())
+            if (SaveController.GetInstance().isMusicEnabled())
             {
                 getAudioMenuManagerController().EnableBackgroundMusic();
             }

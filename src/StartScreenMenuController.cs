@@ -21,7 +21,7 @@ public class StartScreenMenuController : MonoBehaviour {
 	/// </summary>
 	public void ToggleSound() {
 		AudioManagerController.GetAudioManagerInstance().PlayClickButton();
-		SaveController.GetInstance().GetComponent<SaveController>().toggleSound();
+		SaveController.GetInstance().toggleSound();
 		// Refresh only after toggling, so the indicators show the newly saved state.
 		atualizaSom();
 	}
@@ -31,7 +31,7 @@ public class StartScreenMenuController : MonoBehaviour {
 	/// </summary>
 	public void ToggleMusic() {
 		AudioManagerController.GetAudioManagerInstance().PlayClickButton();
-		SaveController.GetInstance().GetComponent<SaveController>().toggleMusic();
+		SaveController.GetInstance().toggleMusic();
 		atualizaSom();
 	}
 
@@ -42,7 +42,7 @@ public class StartScreenMenuController : MonoBehaviour {
 	public void atualizaSom() {
 		// The X marker is shown when the channel is off. The null checks let the menu work without
 		// markers assigned.
-		if (SaveController.GetInstance().GetComponent<SaveController>().isSoundEnabled()) {
+		if (SaveController.GetInstance().isSoundEnabled()) {
 			if(xCloseSound != null){
 				xCloseSound.SetActive(false);
 			}
@@ -55,7 +55,7 @@ public class StartScreenMenuController : MonoBehaviour {
 			AudioManagerController.GetAudioManagerInstance().DisableSounds();
 		}
 		
-		if (SaveController.GetInstance().GetComponent<SaveController>().isMusicEnabled()) {
+		if (SaveController.GetInstance().isMusicEnabled()) {
 			if(xCloseMusic != null){
 				xCloseMusic.SetActive(false);
 			}
