@@ -297,7 +297,7 @@ public class SaveController : MonoBehaviour {
     {
         // Index 1 is the best real score, since index 0 holds the +Infinity marker. Scores are
         // stored rounded, so the cast loses nothing.
-        return (int)this.save.HighscoreList[0+1];//index is zero...
+        return (int)this.save.HighscoreList[1];
     }
 
     private void persistSave()
