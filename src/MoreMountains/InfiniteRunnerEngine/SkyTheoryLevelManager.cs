@@ -34,9 +34,7 @@ namespace MoreMountains.InfiniteRunnerEngine
             {
                 // The level's list is replaced, so only the character picked in the menu is
                 // instantiated.
-                List<PlayableCharacter> PupList = new List<PlayableCharacter>();
-                PupList.Add(MasterManager.GetMasterManager().getPupSelected());
-                PlayableCharacters = PupList;
+                PlayableCharacters = new List<PlayableCharacter> { MasterManager.GetMasterManager().getPupSelected() };
             }
         }
 
