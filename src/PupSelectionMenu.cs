@@ -13,14 +13,14 @@ public class PupSelectionMenu : MonoBehaviour {
 	
 	}
 
-    public void SelectLevel(int level)
+    public void SelectLevel(int pupIndex)
     {
         //SFX
         AudioManagerController.GetAudioManagerInstance().PlayClickButton();
 
         // The button's index picks the character, then the "SkyTheory" level loads. This throws if
         // no MasterManager exists.
-        MasterManager.GetMasterManager().setPupSelected(level);
+        MasterManager.GetMasterManager().setPupSelected(pupIndex);
         Singleton<MoreMountains.InfiniteRunnerEngine.Map>.Instance.GoToLevel("SkyTheory");
     }
 }
